@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KSoRevotBD;
 using Xunit;
 
 namespace KSoRevotBD.Tests
