@@ -56,9 +56,13 @@ namespace KSoRevotBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call makes a new channel and drops the old one without closing it; the contract
-            // requires a session, so any server-side state tied to the old channel is not carried
-            // over and a new login is needed.
+            // Each call makes a new channel and aborts the old one, which may be faulted or hung; the
+            // contract requires a session, so any server-side state tied to the old channel is not
+            // carried over and a new login is needed.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKSoRevotWCF>(valueA, valueB).Channel;
 
             
