@@ -8,7 +8,7 @@ namespace KSoRevotBD
     [System.Runtime.InteropServices.GuidAttribute("74D4E24B-C22F-4D84-88D0-1FC004FDEE10")]
     public interface IKSoRevot
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStDireccion, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();

@@ -17,7 +17,7 @@ namespace KSoRevotBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA, g_valueB;
+        private string g_direccion, g_servicio;
 
         private string Message = @"El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -40,7 +40,7 @@ namespace KSoRevotBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_direccion, g_servicio);
             // ProgramLogin swallows communication and timeout errors and returns 0, so a login
             // that cannot reach the service does not throw here; the retry that follows then fails
             // on its own.
@@ -52,10 +52,10 @@ namespace KSoRevotBD
         }
               
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStDireccion, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_direccion = pStDireccion;
+            g_servicio = pStServicio;
             // Each call makes a new channel and aborts the old one, which may be faulted or hung; the
             // contract requires a session, so any server-side state tied to the old channel is not
             // carried over and a new login is needed.
@@ -63,7 +63,7 @@ namespace KSoRevotBD
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<ServiceReference.IKSoRevotWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKSoRevotWCF>(pStDireccion, pStServicio).Channel;
 
             
         }      

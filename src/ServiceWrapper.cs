@@ -3,8 +3,9 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a session channel of contract T to the application server: valueA is its address as
-    /// host:port and valueB the service's name, reached at net.tcp://{valueA}/{valueB}.
+    /// Opens a session channel of contract T to the application server: pStDireccion is its
+    /// address as host:port and pStServicio the service's name, reached at
+    /// net.tcp://{pStDireccion}/{pStServicio}.
     /// </summary>
     public class ServiceWrapper<T>
     {
@@ -16,9 +17,9 @@ namespace KactusDiscovery
 
         #region Constructors
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStDireccion, string pStServicio)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), new EndpointAddress("net.tcp://" + pStDireccion + "/" + pStServicio));
             Channel = factory.CreateChannel();
         }
 
