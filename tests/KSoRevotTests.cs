@@ -65,7 +65,7 @@ namespace KSoRevotBD.Tests
 
         #endregion
 
-        #region Jobs
+        #region Calls
 
         [Fact]
         public void Set_Appserver_ReachesTheNamedService()
